@@ -81,11 +81,10 @@ namespace GoogleAnalyticsMP
                 // Without a posted location, the request referrer stands in as the page URL.
                 DocumentLocationURL = GetLocation(context.Request.UrlReferrer);
             }
-            // Every "?" becomes "&", so the URL's own query merges into the outgoing query string
-            // instead of staying inside dl.
-            DocumentLocationURL = DocumentLocationURL.Replace(@"?", @"&");
+            // Encoded, so the URL's own query stays inside dl.
+            DocumentLocationURL = HttpUtility.UrlEncode(DocumentLocationURL);
             TimingValue = Helper.CheckString(form.Get(Constants.GAKeys.TimingValue), string.Empty);
-            DocumentReferrer = Helper.CheckString(form.Get(Constants.GAKeys.DocumentRefererKey), string.Empty);
+            DocumentReferrer = Helper.CheckStringEncode(form.Get(Constants.GAKeys.DocumentRefererKey), string.Empty);
             DocumentHost = Helper.CheckString(form.Get(Constants.GAKeys.DocumentHostNameKey), ConfigurationSettings.DefaultHostName);
             DocumentTitle = Helper.CheckString(form.Get(Constants.GAKeys.DocumentTitleKey), string.Empty);
             DocumentPath = Helper.CheckString(form.Get(Constants.GAKeys.DocumentPathKey), string.Empty);
