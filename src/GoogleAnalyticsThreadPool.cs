@@ -60,7 +60,7 @@ namespace GoogleAnalyticsMP
                 {
                     var ub = new UriBuilder(gaRequest.Url)
                     {
-                        Query = ConfigurationSettings.UseUrlEncoding ? HttpUtility.UrlEncode(query) : query
+                        Query = ConfigurationSettings.UseUrlEncoding ? HttpUtility.ParseQueryString(query).ToString() : query
                     };
                     var requestGoogleAnalytics = (HttpWebRequest)WebRequest.Create(ub.Uri);
 
