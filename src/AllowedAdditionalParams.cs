@@ -59,8 +59,10 @@ namespace GoogleAnalyticsMP
         internal static Dictionary<string, string> CreateParamsDictionary(NameValueCollection form)
         {
             // Keys become the analytics names and values the posted form values; absent fields
-            // give null, which the append step later skips.
-            return ConfiguredParameters.ToDictionary(x => x.Value, x => form.Get(x.Key));
+            // give null, which the append step later skips. Fields mapped to one name give the
+            // first posted value.
+            return ConfiguredParameters.GroupBy(x => x.Value)
+                .ToDictionary(x => x.Key, x => x.Select(p => form.Get(p.Key)).FirstOrDefault(v => v != null));
         }
     }
 }
