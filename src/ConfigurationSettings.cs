@@ -156,8 +156,8 @@ namespace GoogleAnalyticsMP
         /// </summary>
         internal static bool UseUrlEncoding
         {
-            // When true the whole query string is URL-encoded in one piece, including its
-            // separators, before sending.
+            // When true each key and value of the query string is URL-encoded before sending;
+            // the separators stay.
             get { return _UseUrlEncoding ?? (_UseUrlEncoding = Helper.LoadConfiguration(Constants.UseUrlEncodingAppKey, false)).Value; }
         }
     }
