@@ -34,7 +34,7 @@ namespace GoogleAnalyticsMP
             // Requests with no form data get CORS headers but no cookie, pixel or hit.
             if (context?.Request.Form == null || context?.Request.Form.Count == 0)
             {
-                if (IsLoggerEnable) Log(LogLevel.Info, null, false, null, null, @"One of these values - HttpContext, Request or Request.Form - is null");
+                if (IsLoggerEnable) Log(LogLevel.Info, null, false, null, null, EmptyContextInfo);
                 return;
             }
 
@@ -43,7 +43,7 @@ namespace GoogleAnalyticsMP
 
             if (hitType.Equals(HitType.Unknown))
             {
-                Log(LogLevel.Error, null, false, null, null, "Got unknown HitType" + ". Form: [" + HttpUtility.UrlDecode(context.Request.Form.ToString()) + "]");
+                Log(LogLevel.Error, null, false, null, null, "Got unknown HitType. Form: [" + HttpUtility.UrlDecode(context.Request.Form.ToString()) + "]");
                 return;
             }
 

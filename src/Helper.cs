@@ -75,7 +75,7 @@ namespace GoogleAnalyticsMP
             string hash;
             using (var md5 = MD5.Create())
             {
-                hash = BitConverter.ToString(md5.ComputeHash(Encoding.UTF8.GetBytes(source))).Replace("-", string.Empty).ToLowerInvariant();
+                hash = BitConverter.ToString(md5.ComputeHash(Encoding.UTF8.GetBytes(source))).Replace(Constants.HashReplaceSequence, string.Empty).ToLowerInvariant();
             }
             return Constants.VisitorStartSymbols + hash.PadLeft(Constants.HashPaddingWidth, Constants.HashPaddingChar).Substring(0, Constants.VisitorUidLenght);
         }
