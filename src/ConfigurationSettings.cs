@@ -19,9 +19,9 @@ namespace GoogleAnalyticsMP
 
         private static string _WebProxyAddress;
 
-        private static string _UserName;
+        private static string _WebProxyUserName;
 
-        private static string _Password;
+        private static string _WebProxyPassword;
 
         private static int? _WebProxyPort;
 
@@ -88,7 +88,7 @@ namespace GoogleAnalyticsMP
         internal static int WebProxyPort
         {
             // Default port 80; combined with the address as "address:port" to build the proxy URI.
-            get { return _WebProxyPort ?? (_WebProxyPort = Helper.LoadConfiguration(Constants.WebProxyPort, 80)).Value; }
+            get { return _WebProxyPort ?? (_WebProxyPort = Helper.LoadConfiguration(Constants.WebProxyPortAppKey, 80)).Value; }
         }
 
         /// <summary>
@@ -105,7 +105,7 @@ namespace GoogleAnalyticsMP
         /// </summary>
         internal static string WebProxyUserName
         {
-            get { return _UserName ?? (_UserName = Helper.LoadConfiguration(Constants.WebProxyUserNameKey, string.Empty)); }
+            get { return _WebProxyUserName ?? (_WebProxyUserName = Helper.LoadConfiguration(Constants.WebProxyUserNameKey, string.Empty)); }
         }
 
         /// <summary>
@@ -113,7 +113,7 @@ namespace GoogleAnalyticsMP
         /// </summary>
         internal static string WebProxyPassword
         {
-            get { return _Password ?? (_Password = Helper.LoadConfiguration(Constants.WebProxyPasswordKey, string.Empty)); }
+            get { return _WebProxyPassword ?? (_WebProxyPassword = Helper.LoadConfiguration(Constants.WebProxyPasswordKey, string.Empty)); }
         }
 
         /// <summary>
@@ -130,7 +130,7 @@ namespace GoogleAnalyticsMP
         /// </summary>
         internal static string GAVisitorIdReplacementPattern
         {
-            get { return _GAVisitorIdReplacementPattern ?? (_GAVisitorIdReplacementPattern = Helper.LoadConfiguration(Constants.GAVisitorIdReplacementPattern, string.Empty)); }
+            get { return _GAVisitorIdReplacementPattern ?? (_GAVisitorIdReplacementPattern = Helper.LoadConfiguration(Constants.GAVisitorIdReplacementPatternAppKey, string.Empty)); }
         }
 
         /// <summary>

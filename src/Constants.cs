@@ -62,7 +62,7 @@ namespace GoogleAnalyticsMP
         /// <summary>
         /// Key of GAVisitorIdReplacementPattern app setting
         /// </summary>
-        internal const string GAVisitorIdReplacementPattern = "GAVisitorIdReplacementPattern";
+        internal const string GAVisitorIdReplacementPatternAppKey = "GAVisitorIdReplacementPattern";
 
         /// <summary>
         /// Key of google account app setting which will be used to track duplicate hits.
@@ -308,7 +308,7 @@ namespace GoogleAnalyticsMP
         /// <summary>
         ///     Key for GoogleAnalyticsProxyPort
         /// </summary>
-        internal const string WebProxyPort = "GoogleAnalyticsProxyPort";
+        internal const string WebProxyPortAppKey = "GoogleAnalyticsProxyPort";
 
         /// <summary>
         ///     Key for UseProxy
