@@ -211,14 +211,14 @@ namespace GoogleAnalyticsMP
             internal const string TerminalDeviceId = "tdid";
             internal const string UIdKey = "uid";
 
-            internal const string CampaignSource = "ds";
+            internal const string DataSourceKey = "ds";
 
             internal const string UserAgentKey = "ua";
 
             /// <summary>
             /// Receives a fresh random value per hit.
             /// </summary>
-            internal const string Z = "z";
+            internal const string CacheBusterKey = "z";
         }
 
         /// <summary>

@@ -165,7 +165,7 @@ namespace GoogleAnalyticsMP
                 .AppendKeyValueIfNotNull(Constants.QueryStringKeyValueFormatFirst, Constants.GAKeys.Version, Constants.GADefaultValues.DefaultGoogleProtocolVersion)
                 .AppendKeyValueIfNotNull(Constants.GAKeys.Cd6Key, Constants.GADefaultValues.PageType)
                 .AppendKeyValueIfNotNull(Constants.GAKeys.Cd12Key, Constants.GADefaultValues.AuthType)
-                .AppendKeyValueIfNotNull(Constants.GAKeys.CampaignSource, Constants.GADefaultValues.PointType)
+                .AppendKeyValueIfNotNull(Constants.GAKeys.DataSourceKey, Constants.GADefaultValues.PointType)
                 .AppendKeyValueIfNotNull(Constants.GAKeys.AnalyticsAccountKey, account)
                 .AppendKeyValueIfNotNull(Constants.GAKeys.CidKey, visitorUid)
                 .AppendKeyValueIfNotNull(Constants.GAKeys.HitTypeStringKey, CurrentHitType.ToString("G").ToLower())
@@ -187,7 +187,7 @@ namespace GoogleAnalyticsMP
                 .AppendKeyValueIfNotNull(Constants.GAKeys.UserIpQueryKey, VisitorIP)
                 .AppendKeyValueIfNotNull(Constants.GAKeys.Cd2Key, TerminalDeviceId)
                 .AppendKeyValueIfNotNull(Constants.GAKeys.UIdKey, TerminalDeviceId)
-                .AppendKeyValueIfNotNull(Constants.GAKeys.Z, Helper.GetRandomValue().ToString())
+                .AppendKeyValueIfNotNull(Constants.GAKeys.CacheBusterKey, Helper.GetRandomValue().ToString())
                 .AppendKeyValueIfNotNull(AdditionalParams, true).ToString();
         }
         #endregion
