@@ -128,11 +128,10 @@ namespace GoogleAnalyticsMP
             // Only the first non-empty header in list order is used.
             foreach (var header in Constants.VisitorHeaderKeys)
             {
-                var value = context.Request.Headers.Get(header);
-                value = Helper.CheckString(value, string.Empty);
+                var value = Helper.CheckString(context.Request.Headers.Get(header), string.Empty);
                 if (!string.IsNullOrEmpty(value))
                 {
-                    headerValue = Helper.CheckString(value, string.Empty);
+                    headerValue = value;
                     break;
                 }
             }

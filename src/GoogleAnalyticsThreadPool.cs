@@ -20,7 +20,7 @@ namespace GoogleAnalyticsMP
         internal static void PutRequest(string gUrl, GoogleAnalyticsInfo gInfo)
         {
             // Bundles the URL and hit so it fits the single state object ThreadPool accepts.
-            var obj = new GoogleAnaliticsRequest
+            var gaRequest = new GoogleAnaliticsRequest
             {
                 Url = gUrl,
                 GAInfo = gInfo
@@ -28,7 +28,7 @@ namespace GoogleAnalyticsMP
 
             // Fire and forget: the response does not wait for the send, and its result is seen
             // only in logs.
-            ThreadPool.QueueUserWorkItem(SendRequestToGoogleAnalytics, obj);
+            ThreadPool.QueueUserWorkItem(SendRequestToGoogleAnalytics, gaRequest);
         }
 
         /// <summary>
