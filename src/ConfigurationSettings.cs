@@ -83,7 +83,7 @@ namespace GoogleAnalyticsMP
         }
 
         /// <summary>
-        ///     Post of http proxy
+        ///     Port of http proxy
         /// </summary>
         internal static int WebProxyPort
         {

@@ -1,7 +1,7 @@
 namespace GoogleAnalyticsMP
 {
     /// <summary>
-    /// Stote analytics info
+    /// Stores analytics info
     /// </summary>
     internal class GoogleAnaliticsRequest
     {
