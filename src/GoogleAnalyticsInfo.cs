@@ -81,8 +81,6 @@ namespace GoogleAnalyticsMP
                 // Without a posted location, the request referrer stands in as the page URL.
                 DocumentLocationURL = GetLocation(context.Request.UrlReferrer);
             }
-            // Encoded, so the URL's own query stays inside dl.
-            DocumentLocationURL = HttpUtility.UrlEncode(DocumentLocationURL);
             TimingValue = Helper.CheckString(form.Get(Constants.GAKeys.TimingValue), string.Empty);
             DocumentReferrer = Helper.CheckStringEncode(form.Get(Constants.GAKeys.DocumentRefererKey), string.Empty);
             DocumentHost = Helper.CheckString(form.Get(Constants.GAKeys.DocumentHostNameKey), ConfigurationSettings.DefaultHostName);
@@ -168,7 +166,7 @@ namespace GoogleAnalyticsMP
                 .AppendKeyValueIfNotNull(Constants.GAKeys.AnalyticsAccountKey, account)
                 .AppendKeyValueIfNotNull(Constants.GAKeys.CidKey, visitorUid)
                 .AppendKeyValueIfNotNull(Constants.GAKeys.HitTypeStringKey, CurrentHitType.ToString("G").ToLower())
-                .AppendKeyValueIfNotNull(Constants.GAKeys.DocumentLocationKey, DocumentLocationURL)
+                .AppendKeyValueIfNotNull(Constants.GAKeys.DocumentLocationKey, DocumentLocationURL, true)
                 .AppendKeyValueIfNotNull(Constants.GAKeys.DocumentHostNameKey, DocumentHost)
                 .AppendKeyValueIfNotNull(Constants.GAKeys.DocumentPathKey, DocumentPath)
                 .AppendKeyValueIfNotNull(Constants.GAKeys.UserAgentKey, UserAgent, true)
